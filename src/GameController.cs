@@ -383,7 +383,8 @@ public class GameController : MonoBehaviour {
         }
         else
         {
-            StartMusic(musicClips[Random.Range(0, musicClips.Length)], false);
+            currentTrackIndex = Random.Range(0, musicClips.Length);
+            StartMusic(musicClips[currentTrackIndex], false);
         }
         
         audioSource.PlayOneShot(soundPop);
@@ -2296,7 +2297,8 @@ public class GameController : MonoBehaviour {
         // start the music again (silence is deafening)
         if (!audioSource.isPlaying && ! musicOff)
         {
-            audioSource.clip = musicClips[PickNextAudioTrack(currentTrackIndex)];
+            currentTrackIndex = PickNextAudioTrack(currentTrackIndex);
+            audioSource.clip = musicClips[currentTrackIndex];
             audioSource.Play();
         }
         
