@@ -66,7 +66,11 @@ public class RuleTests : GameTest {
     public void SellIsRefused(string reason)
     {
         StartGame(reason == "none carried" ? "seller" : "CHEECH");
-        Set("weedPrice", reason == "none carried" ? 100 : 0);
+
+        if (reason == "no price")
+        {
+            Set("weedPrice", 0);
+        }
 
         game.ToggleWeedSell();
         Frame(0.25f);
@@ -104,13 +108,13 @@ public class RuleTests : GameTest {
         Set("chanceOfOfficerHardass", 1f);
         StartGame("runner");
         game.JetToNewCity("CITY: GLASGOW");
-        int cops = Number("CopCountText");
+        Set("copCount", 5);
 
         Set("chanceOfRunEscape", 0f);
         game.RunFromPigs();
         Assert.Equal("You've been hit! What's your next move?", Text("EventAlertText"));
-        Assert.InRange(Number("CurrentDamageText"), 100 - 2 * cops, 100 - cops);
-        Assert.Equal(System.Math.Max(cops - 1, 1), Number("CopCountText"));
+        Assert.InRange(Number("CurrentDamageText"), 90, 95);
+        Assert.Equal("Total cops: 4", Text("CopCountText"));
 
         Set("chanceOfRunEscape", 1f);
         game.RunFromPigs();
