@@ -53,25 +53,30 @@ public static class Program {
             frameClock.Restart();
             bool clicked = clicks.TryTake(out string click);
 
-            try
+            if (clicked)
             {
-                if (clicked)
-                {
-                    Click(scene, click.Trim());
-                }
+                Report(() => Click(scene, click.Trim()));
+            }
 
-                Scene.RunFrame(scene, deltaTime);
-            }
-            catch (Exception exception)
-            {
-                // As in Unity, an error is reported and play goes on.
-                Console.WriteLine("[error] " + exception.GetType().Name + ": " + exception.Message);
-            }
+            Report(() => Scene.RunFrame(scene, deltaTime));
 
             if (clicked)
             {
                 Show(scene, shownTexts);
             }
+        }
+    }
+
+    // As in Unity, an error is reported and play goes on.
+    private static void Report(Action action)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception exception)
+        {
+            Console.WriteLine("[error] " + exception.GetType().Name + ": " + exception.Message);
         }
     }
 
@@ -107,13 +112,18 @@ public static class Program {
         }
 
         object[] arguments = null;
+        ParameterInfo[] parameters = method.GetParameters();
 
-        if (method.GetParameters().Length > 0)
+        if (parameters.Length > 0 && parameters[0].ParameterType == typeof(Text))
         {
-            // The name field hands its Text; the city buttons hand a string.
+            // The name field hands its Text.
             Text nameField = new Text();
             nameField.text = argument;
-            arguments = new object[] { method.GetParameters()[0].ParameterType == typeof(Text) ? nameField : argument };
+            arguments = new object[] { nameField };
+        }
+        else if (parameters.Length > 0)
+        {
+            arguments = new object[] { argument };
         }
 
         method.Invoke(GameController.instance, BindingFlags.DoNotWrapExceptions, null, arguments, null);
