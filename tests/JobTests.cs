@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using Xunit;
 
@@ -23,7 +24,7 @@ public class JobTests : GameTest {
         Assert.Equal("DEBT: 5000", Text("DebtText"));
         Assert.Equal("DAYS LEFT: 30", Text("DaysLeftText"));
         Assert.Equal("CITY: LONDON", Text("CityText"));
-        Assert.Equal(12, TagsEndingWith("PriceText").Count(tag => System.Text.RegularExpressions.Regex.IsMatch(Text(tag), "^[A-Z]+: £[0-9]+$")));
+        Assert.Equal(12, TagsEndingWith("PriceText").Count(tag => Regex.IsMatch(Text(tag), "^[A-Z]+: £[0-9]+$")));
         Assert.Equal("POCKETS SPACE: 100", Text("PocketsTitleText"));
         Assert.All(TagsEndingWith("PocketAmount"), tag => Assert.Equal("0", Text(tag)));
     }
