@@ -89,9 +89,9 @@ public static class Program {
         string[] words = line.Split(' ', 2);
         string argument = words.Length > 1 ? words[1] : string.Empty;
 
-        if (scene.TryGetValue(words[0], out GameObject field) && field.GetComponent<InputField>() != null)
+        if (scene.TryGetValue(words[0], out GameObject field) && field.GetComponent<InputField>() is InputField inputField)
         {
-            field.GetComponent<InputField>().text = argument;
+            inputField.text = argument;
             return;
         }
 
