@@ -534,8 +534,7 @@ public class GameController : MonoBehaviour {
     {
         int deposit = int.Parse(inputFieldDeposit.text);
         
-        // The player may deposit all of their cash. This differs from buying, which needs strictly
-        // more cash than the price.
+        // The player may deposit all of their cash.
         if (deposit <= currentMoney)
         {
             currentMoney -= deposit;
@@ -1660,7 +1659,7 @@ public class GameController : MonoBehaviour {
     private void BuyCocaine()
     {
         // is there a drug that can be bought right now, does the user have the cash and do they have pocket space?
-        if (cocainePrice != 0 && cocainePrice < currentMoney && pocketSpace > 0)
+        if (cocainePrice != 0 && cocainePrice <= currentMoney && pocketSpace > 0)
         {
             // Each purchase moves one unit and one space together. Every path that changes a
             // carried count also changes pocketSpace by the same amount, except the stash moves
@@ -1699,7 +1698,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyCrack()
     {
-        if (crackPrice != 0 && crackPrice < currentMoney && pocketSpace > 0)
+        if (crackPrice != 0 && crackPrice <= currentMoney && pocketSpace > 0)
         {
             totalCrack++;
             pocketSpace--;
@@ -1733,7 +1732,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyHash()
     {
-        if (hashPrice != 0 && hashPrice < currentMoney && pocketSpace > 0)
+        if (hashPrice != 0 && hashPrice <= currentMoney && pocketSpace > 0)
         {
             totalHash++;
             pocketSpace--;
@@ -1767,7 +1766,7 @@ public class GameController : MonoBehaviour {
     
     private void BuyHeroin()
     {
-        if (heroinPrice != 0 && heroinPrice < currentMoney && pocketSpace > 0)
+        if (heroinPrice != 0 && heroinPrice <= currentMoney && pocketSpace > 0)
         {
             totalHeroin++;
             pocketSpace--;
@@ -1801,7 +1800,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyLSD()
     {
-        if (lsdPrice != 0 && lsdPrice < currentMoney && pocketSpace > 0)
+        if (lsdPrice != 0 && lsdPrice <= currentMoney && pocketSpace > 0)
         {
             totalLSD++;
             pocketSpace--;
@@ -1835,7 +1834,7 @@ public class GameController : MonoBehaviour {
     
     private void BuyLudes()
     {
-        if (ludesPrice != 0 && ludesPrice < currentMoney && pocketSpace > 0)
+        if (ludesPrice != 0 && ludesPrice <= currentMoney && pocketSpace > 0)
         {
             totalLudes++;
             pocketSpace--;
@@ -1869,7 +1868,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyMDMA()
     {
-        if (mdmaPrice != 0 && mdmaPrice < currentMoney && pocketSpace > 0)
+        if (mdmaPrice != 0 && mdmaPrice <= currentMoney && pocketSpace > 0)
         {
             totalMDMA++;
             pocketSpace--;
@@ -1903,7 +1902,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyPCP()
     {
-        if (pcpPrice != 0 && pcpPrice < currentMoney && pocketSpace > 0)
+        if (pcpPrice != 0 && pcpPrice <= currentMoney && pocketSpace > 0)
         {
             totalPCP++;
             pocketSpace--;
@@ -1936,7 +1935,7 @@ public class GameController : MonoBehaviour {
     }
     private void BuyPeyote()
     {
-        if (peyotePrice != 0 && peyotePrice < currentMoney && pocketSpace > 0)
+        if (peyotePrice != 0 && peyotePrice <= currentMoney && pocketSpace > 0)
         {
             totalPeyote++;
             pocketSpace--;
@@ -1970,7 +1969,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyShrooms()
     {
-        if (shroomsPrice != 0 && shroomsPrice < currentMoney && pocketSpace > 0)
+        if (shroomsPrice != 0 && shroomsPrice <= currentMoney && pocketSpace > 0)
         {
             totalShrooms++;
             pocketSpace--;
@@ -2004,7 +2003,7 @@ public class GameController : MonoBehaviour {
 
     private void BuySpeed()
     {
-        if (speedPrice != 0 && speedPrice < currentMoney && pocketSpace > 0)
+        if (speedPrice != 0 && speedPrice <= currentMoney && pocketSpace > 0)
         {
             totalSpeed++;
             pocketSpace--;
@@ -2038,7 +2037,7 @@ public class GameController : MonoBehaviour {
 
     private void BuyWeed()
     {
-        if (weedPrice != 0 && weedPrice < currentMoney && pocketSpace > 0)
+        if (weedPrice != 0 && weedPrice <= currentMoney && pocketSpace > 0)
         {
             totalWeed++;
             pocketSpace--;

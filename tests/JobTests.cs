@@ -34,6 +34,7 @@ public class JobTests : GameTest {
     {
         StartGame("buyer");
         int price = Number("WeedPriceText");
+        game.currentMoney = 2 * price;
 
         game.ToggleWeedBuy();
         Frame(0.25f);
@@ -43,7 +44,7 @@ public class JobTests : GameTest {
         Frame(0.25f);
 
         Assert.Equal("2", Text("WeedPocketAmount"));
-        Assert.Equal("CASH: " + (2000 - 2 * price), Text("CashText"));
+        Assert.Equal("CASH: 0", Text("CashText"));
         Assert.Equal("POCKETS SPACE: 98", Text("PocketsTitleText"));
     }
 

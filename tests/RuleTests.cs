@@ -31,7 +31,7 @@ public class RuleTests : GameTest {
     }
 
     [Theory]
-    [InlineData("price not below the cash")]
+    [InlineData("price above the cash")]
     [InlineData("pockets full")]
     [InlineData("no price")]
     public void BuyIsRefused(string reason)
@@ -40,8 +40,8 @@ public class RuleTests : GameTest {
 
         switch (reason)
         {
-            case "price not below the cash":
-                game.currentMoney = Number("WeedPriceText");
+            case "price above the cash":
+                game.currentMoney = Number("WeedPriceText") - 1;
                 break;
             case "pockets full":
                 Set("pocketSpace", 0);
