@@ -1519,9 +1519,7 @@ public class GameController : MonoBehaviour {
         stashedDrugs.Add(StringsAndStuff.speed);
         stashedDrugs.Add(StringsAndStuff.weed);
 
-        // Strictly greater: with 3 spaces and a roll of 3, nothing is found. pocketSpace therefore
-        // stays at least 1 after a find.
-        if (pocketSpace > randomAmount) // if user has pocket space, decrease it and add a drug...
+        if (pocketSpace >= randomAmount) // if user has pocket space, decrease it and add a drug...
         {
             // Any of the twelve drugs can be found, whether or not the player holds any already.
             pickedDrug = stashedDrugs[Random.Range(0, stashedDrugs.Count)];

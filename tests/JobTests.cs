@@ -166,15 +166,24 @@ public class JobTests : GameTest {
     public void FoundStashFillsThePockets()
     {
         Set("chanceOfFindingStash", 1f);
-        StartGame("finder");
 
-        game.JetToNewCity("CITY: GLASGOW");
-        Assert.Contains("FoundStashScreen", OpenScreens());
+        // Pockets with exactly 5 spaces hold any find, so the games go on until a find of 5 fills
+        // them.
+        for (int round = 1; Text("PocketsTitleText") != "POCKETS SPACE: 0"; round++)
+        {
+            Assert.True(round <= 100);
+            game.RestartGame();
+            StartGame("finder");
+            Set("pocketSpace", 5);
 
-        string amountTag = TagsEndingWith("PocketAmount").Single(tag => tag.ToUpper() == Text("FoundDrugText") + "POCKETAMOUNT");
-        Assert.InRange(Number(amountTag), 1, 5);
-        Assert.Equal(Number(amountTag), TagsEndingWith("PocketAmount").Sum(Number));
-        Assert.Equal("POCKETS SPACE: " + (100 - Number(amountTag)), Text("PocketsTitleText"));
+            game.JetToNewCity("CITY: GLASGOW");
+            Assert.Contains("FoundStashScreen", OpenScreens());
+
+            string amountTag = TagsEndingWith("PocketAmount").Single(tag => tag.ToUpper() == Text("FoundDrugText") + "POCKETAMOUNT");
+            Assert.InRange(Number(amountTag), 1, 5);
+            Assert.Equal(Number(amountTag), TagsEndingWith("PocketAmount").Sum(Number));
+            Assert.Equal("POCKETS SPACE: " + (5 - Number(amountTag)), Text("PocketsTitleText"));
+        }
 
         game.BasicContinueDayButton();
         Assert.Equal(new[] { "MainScreen" }, OpenScreens());

@@ -152,12 +152,12 @@ public class RuleTests : GameTest {
     {
         Set("chanceOfFindingStash", 1f);
         StartGame("finder");
-        Set("pocketSpace", 1);
+        Set("pocketSpace", 0);
 
         game.JetToNewCity("CITY: GLASGOW");
 
         Assert.Equal("You didn't have pocket space. Unlucky!", Text("FoundDrugText"));
-        Assert.Equal("POCKETS SPACE: 1", Text("PocketsTitleText"));
+        Assert.Equal("POCKETS SPACE: 0", Text("PocketsTitleText"));
         Assert.All(TagsEndingWith("PocketAmount"), tag => Assert.Equal("0", Text(tag)));
     }
 
