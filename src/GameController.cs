@@ -485,7 +485,6 @@ public class GameController : MonoBehaviour {
         RefreshTopBarTextsAndButtonPermissions();
         RefreshMarketPricesPanel();
         RefreshPocketPanel();
-        CheckForGunOffer();
     }
 
     public void ToggleBankPanel()
@@ -1119,8 +1118,6 @@ public class GameController : MonoBehaviour {
     
     void CheckForGunOffer()
     {
-        // This is rolled on every OpenMainScreen, including after events and game over, not just
-        // on travel.
         if (Random.Range(0.0f, 1.0f) < chancecOfGunOffer)
         {
             gunOfferScreen.SetActive(true);
@@ -2136,9 +2133,10 @@ public class GameController : MonoBehaviour {
             OpenFoundStashScreen();
         }
         
-        // Opening the main screen must come after the event screens. It refreshes the panels and
-        // may roll a gun offer on top of whichever event screen is open.
+        // Opening the main screen must come after the event screens, as it refreshes the panels.
+        // The gun offer is rolled after it, on top of whichever event screen is open.
         OpenMainScreen(); // last to avoid bugginess
+        CheckForGunOffer();
     }
 
     private void OpenOfficerHardassScreen()

@@ -194,13 +194,19 @@ public class JobTests : GameTest {
     {
         Set("chancecOfGunOffer", 1f);
         StartGame("shooter");
-        Assert.Contains("GunOfferScreen", OpenScreens());
+        Assert.Equal(new[] { "MainScreen" }, OpenScreens());
 
+        game.JetToNewCity("CITY: GLASGOW");
+        Assert.Contains("GunOfferScreen", OpenScreens());
         game.GunYesButton();
 
         Assert.Equal(new[] { "MainScreen" }, OpenScreens());
         Assert.Equal(1, game.guns);
         Assert.Equal("CASH: 1000", Text("CashText"));
+
+        Set("daysLeft", 0);
+        Frame(0.01f);
+        Assert.Equal(new[] { "MainScreen", "GameOverPanel" }, OpenScreens());
     }
 
     [Fact]

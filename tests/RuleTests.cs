@@ -166,6 +166,7 @@ public class RuleTests : GameTest {
     {
         Set("chancecOfGunOffer", 1f);
         StartGame("shooter");
+        game.JetToNewCity("CITY: GLASGOW");
         game.currentMoney = 999;
 
         game.GunYesButton();
