@@ -2224,9 +2224,8 @@ public class GameController : MonoBehaviour {
         // The upper bound is exclusive, so the reward is 1000 to 7999. It is paid when the wounded
         // screen opens, separately from the hardassKillMoney paid on continue.
         currentMoney += Random.Range(gunPrice, 8000);
-        // This reopens the attack screen only to refresh its texts over the closed screens, and it
-        // plays the siren again. Its copCount reroll replaces the count left by the fight.
-        OpenOfficerHardassScreen();
+        // The attack screen is reopened under the wounded screen, keeping the fight's cop count.
+        officerHardassScreen.SetActive(true);
         hardassWoundedScreen.SetActive(true);
     }
 

@@ -130,6 +130,7 @@ public class JobTests : GameTest {
         game.JetToNewCity("CITY: GLASGOW");
         Assert.Contains("OfficerHardassScreen", OpenScreens());
         Assert.Equal("Guns: 3", Text("GunsCarriedText"));
+        TakeOutput();
 
         for (int fight = 0; fight < 9 && !scene["HardassWoundedScreen"].activeInHierarchy; fight++)
         {
@@ -137,6 +138,9 @@ public class JobTests : GameTest {
         }
 
         Assert.True(scene["HardassWoundedScreen"].activeInHierarchy);
+        Assert.Contains("OfficerHardassScreen", OpenScreens());
+        Assert.Equal("Total cops: 1", Text("CopCountText"));
+        Assert.DoesNotContain("[sound] SIREN", TakeOutput());
         Assert.InRange(game.currentMoney, 2000 + 1000, 2000 + 7999);
         Assert.Equal("Current health: 100", Text("CurrentDamageText"));
 
