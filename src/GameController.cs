@@ -512,9 +512,9 @@ public class GameController : MonoBehaviour {
         // The field must hold an integer. int.Parse throws on empty or non-numeric text.
         int withdraw = int.Parse(inputFieldWithdraw.text);
         
-        // A withdrawal up to the full balance is allowed. The panel closes only on success, so
-        // after a refusal the player can edit the amount.
-        if (withdraw <= bankedMoney)
+        // A withdrawal from 0 up to the full balance is allowed. The panel closes only on success,
+        // so after a refusal the player can edit the amount.
+        if (withdraw >= 0 && withdraw <= bankedMoney)
         {
             currentMoney += withdraw;
             bankedMoney -= withdraw;
@@ -533,8 +533,8 @@ public class GameController : MonoBehaviour {
     {
         int deposit = int.Parse(inputFieldDeposit.text);
         
-        // The player may deposit all of their cash.
-        if (deposit <= currentMoney)
+        // The player may deposit from 0 up to all of their cash.
+        if (deposit >= 0 && deposit <= currentMoney)
         {
             currentMoney -= deposit;
             bankedMoney += deposit;
@@ -571,9 +571,9 @@ public class GameController : MonoBehaviour {
     {
         int loanRepayment = int.Parse(inputFieldRepay.text);
         
-        // A repayment must fit both the debt and the cash in hand, so the debt never goes below 0
-        // from repaying.
-        if (loanRepayment <= currentDebt && loanRepayment <= currentMoney)
+        // A repayment must be at least 0 and fit both the debt and the cash in hand, so the debt
+        // never goes below 0 from repaying.
+        if (loanRepayment >= 0 && loanRepayment <= currentDebt && loanRepayment <= currentMoney)
         {
             currentDebt -= loanRepayment;
             currentMoney -= loanRepayment;
@@ -593,8 +593,9 @@ public class GameController : MonoBehaviour {
         int borrow = int.Parse(inputFieldBorrow.text);
 
         // Each loan uses up maxBorrow. Repaying never restores it, and only RestartGame resets it,
-        // so the limit is a lifetime total per game.
-        if (borrow <= maxBorrow)
+        // so the limit is a lifetime total per game. A negative loan is refused, as it would pay off
+        // debt and raise the limit.
+        if (borrow >= 0 && borrow <= maxBorrow)
         {
             currentMoney += borrow;
             maxBorrow -= borrow;

@@ -200,12 +200,16 @@ public class RuleTests : GameTest {
     }
 
     [Fact]
-    public void LoanSharkRefusesPastTheLimitTheCashOrTheDebt()
+    public void LoanSharkRefusesANegativeLoanOrPastTheLimitTheCashOrTheDebt()
     {
         StartGame("CASHMONEY");
         game.ToggleLoanSharkPanel();
 
         Type("InputFieldBorrow", "10001");
+        game.BorrowLoan();
+        Assert.Equal("[sound] sfxNeg", LastSound());
+
+        Type("InputFieldBorrow", "-1000");
         game.BorrowLoan();
         Assert.Equal("[sound] sfxNeg", LastSound());
 
