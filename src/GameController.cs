@@ -2297,16 +2297,18 @@ public class GameController : MonoBehaviour {
             audioSource.Play();
         }
         
-        // determine player fails the game!!
-        if (health <= 0)
+        // determine player fails the game!! The game over runs once, on the frame that ends the
+        // game, and again only after RestartGame has closed its panel.
+        if (health <= 0 && !gameOverScreen.activeInHierarchy)
         {
             health = 0; // stops health bar disappearing!
             GameOverFailedHealth();
         }
 
-        // At the last day, debt decides the outcome. Exactly 0 debt counts as a win, and the two
-        // checks cover every value, so one game-over screen always shows.
-        if (daysLeft <= 0)
+        // At the last day, debt decides the outcome, unless the player has just died. Exactly 0 debt
+        // counts as a win, and the two checks cover every value, so one game-over screen always
+        // shows.
+        if (daysLeft <= 0 && !gameOverScreen.activeInHierarchy)
         {
             // This only swaps the clip. It does not play it. The music check above handles
             // playback.

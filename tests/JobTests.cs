@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -301,6 +302,15 @@ public class JobTests : GameTest {
         Assert.Contains("GameOverPanel", OpenScreens());
         Assert.Equal("You failed to pay your debt in time", Text("ReasonText"));
         Assert.Equal("SCORE: " + (2000 - 2 * 5500), Text("FinalScoreText"));
+
+        // The game over runs on its first frame alone, so the frames after it leave the music be.
+        AudioSource music = game.GetComponent<AudioSource>();
+        AudioClip clip = music.clip;
+        for (int frame = 0; frame < 10; frame++)
+        {
+            Frame(0.01f);
+            Assert.Same(clip, music.clip);
+        }
 
         game.RestartGame();
         Frame(0.01f);
