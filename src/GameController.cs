@@ -420,6 +420,9 @@ public class GameController : MonoBehaviour {
     void OpenNameInputScreen()
     {
         nameInputScreen.SetActive(true);
+        // A new game's first prices and news are picked here. After this only AdvanceToNextDay
+        // picks them, so the main screen keeps a day's prices however often it opens.
+        RefreshMarketPricesPanel();
     }
 
     /// <summary>
@@ -483,7 +486,6 @@ public class GameController : MonoBehaviour {
     {
         mainScreen.SetActive(true);
         RefreshTopBarTextsAndButtonPermissions();
-        RefreshMarketPricesPanel();
         RefreshPocketPanel();
     }
 
@@ -2524,8 +2526,8 @@ public class GameController : MonoBehaviour {
     public void RestartGame()
     {
         // An empty name skips every name code on the next entry unless the player types one again.
-        // Prices, news and the music state are not reset here. They refresh on the next
-        // OpenMainScreen.
+        // The music state is not reset here. Prices and news are picked again by
+        // OpenNameInputScreen below.
         playerName = string.Empty;
         currentMoney = Constants.startMoney;
         currentDebt = Constants.startDebt;

@@ -99,6 +99,7 @@ public class JobTests : GameTest {
         }
 
         StartGame("reader");
+        game.JetToNewCity("CITY: GLASGOW");
 
         int[] changes = TagsEndingWith("PriceText").Select(tag =>
         {
