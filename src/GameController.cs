@@ -2120,7 +2120,7 @@ public class GameController : MonoBehaviour {
         RefreshMarketPricesPanel();
         
         // add daily interest onto total debt
-        currentDebt += (currentDebt / 100 * INTEREST_PERCENT_RATE);
+        currentDebt += (currentDebt * INTEREST_PERCENT_RATE / 100);
         
         // open random event panel
         if (Random.Range(0.0f, 1.0f) < chanceOfOfficerHardass)
