@@ -202,7 +202,7 @@ public class GameController : MonoBehaviour {
     private float chanceOfMugging = 0.2f; // chance of random mugging
     private float chanceOfFindingStash = 0.2f;
     private float chanceOfRunEscape = 0.4f; // chance to run away from a cop as opposed to getting hit) when in an attack.
-    private float chancecOfGunOffer = 0.15f; // chance to get offered a gun each move of a city
+    private float chanceOfGunOffer = 0.15f; // chance to get offered a gun each move of a city
     private float buttonClickDelay = 0.25f; // amount of seconds the player must wait between each input on a buy or sell button. this is just to stop spam clicks
     
     private InputField inputFieldRepay;
@@ -1121,7 +1121,7 @@ public class GameController : MonoBehaviour {
     
     void CheckForGunOffer()
     {
-        if (Random.Range(0.0f, 1.0f) < chancecOfGunOffer)
+        if (Random.Range(0.0f, 1.0f) < chanceOfGunOffer)
         {
             gunOfferScreen.SetActive(true);
         }

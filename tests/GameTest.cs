@@ -31,7 +31,7 @@ public abstract class GameTest : IDisposable {
         game = GameController.instance;
 
         foreach (string chance in new[] { "chanceOfDrugBust", "chanceOfAddictCraze", "chanceOfExpressMarket",
-            "chanceOfOfficerHardass", "chanceOfMugging", "chanceOfFindingStash", "chancecOfGunOffer" })
+            "chanceOfOfficerHardass", "chanceOfMugging", "chanceOfFindingStash", "chanceOfGunOffer" })
         {
             Set(chance, 0f);
         }

@@ -198,7 +198,7 @@ public class JobTests : GameTest {
     [Fact]
     public void GunOfferSellsAGun()
     {
-        Set("chancecOfGunOffer", 1f);
+        Set("chanceOfGunOffer", 1f);
         StartGame("shooter");
         Assert.Equal(new[] { "MainScreen" }, OpenScreens());
 

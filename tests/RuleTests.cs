@@ -164,7 +164,7 @@ public class RuleTests : GameTest {
     [Fact]
     public void GunOfferStaysOpenWithoutTheCashUntilDeclined()
     {
-        Set("chancecOfGunOffer", 1f);
+        Set("chanceOfGunOffer", 1f);
         StartGame("shooter");
         game.JetToNewCity("CITY: GLASGOW");
         game.currentMoney = 999;
