@@ -2572,7 +2572,7 @@ public class GameController : MonoBehaviour {
         OpenNameInputScreen();
     }
 
-    private int PickNextAudioTrack(int currenttracki)
+    private int PickNextAudioTrack(int currentTrack)
     {
         int newTrackIndex = Random.Range(0, musicClips.Length);
         // The new pick is compared against the currentTrackIndex field. On a repeat it steps
