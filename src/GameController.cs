@@ -1141,7 +1141,7 @@ public class GameController : MonoBehaviour {
     public void RefreshTopBarTextsAndButtonPermissions()
     {
         // playerName must be set before this runs. ToUpper on a null name throws.
-        nameText.text = string.Empty + playerName.ToUpper();
+        nameText.text = playerName.ToUpper();
         cashText.text = "CASH: " + currentMoney;
         debtText.text = "DEBT: " + currentDebt;
         daysLeftText.text = "DAYS LEFT: " + daysLeft;
@@ -2518,9 +2518,7 @@ public class GameController : MonoBehaviour {
     private int CalculateFinalScore()
     {
         // add total banked, minus twice total debt, plus total currentMoney
-        int finalScore = bankedMoney + currentMoney - (currentDebt * 2);
-
-        return finalScore;
+        return bankedMoney + currentMoney - (currentDebt * 2);
     }
 
     public void RestartGame()
