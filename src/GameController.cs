@@ -636,11 +636,10 @@ public class GameController : MonoBehaviour {
 
     public void UseDoctor()
     {
-        // A zero fee means full health, so the doctor refuses instead of charging nothing. Healing
-        // always sets health to 100, not to Constants.startHealth.
-        if (currentMoney >= doctorFee  && health < 100 && doctorFee != 0)
+        // A zero fee means full health, so the doctor refuses instead of charging nothing.
+        if (currentMoney >= doctorFee  && health < Constants.startHealth && doctorFee != 0)
         {
-            health = 100;
+            health = Constants.startHealth;
             currentMoney -= doctorFee;
             doctorPanel.SetActive(false);
             RefreshTopBarTextsAndButtonPermissions();
